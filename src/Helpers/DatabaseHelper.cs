@@ -8,7 +8,7 @@ namespace NobetTakipSistemi.Helpers
     public static class DatabaseHelper
     {
         public static string Db => Path.Combine(
-            Path.GetDirectoryName(Environment.ProcessPath) ?? AppDomain.CurrentDomain.BaseDirectory, 
+            Path.GetDirectoryName(System.Reflection.Assembly.GetEntryAssembly()?.Location) ?? AppDomain.CurrentDomain.BaseDirectory, 
             "NobetTakip.db"
         );
         

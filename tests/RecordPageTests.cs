@@ -1,0 +1,78 @@
+using System;
+using System.Data.SQLite;
+using System.Linq;
+using System.Windows.Forms;
+using NobetTakipSistemi.Helpers;
+using NobetTakipSistemi.Models;
+using NobetTakipSistemi.Services;
+using Xunit;
+
+namespace NobetTakipSistemi.Tests
+{
+    public class RecordPageTests
+    {
+        private static System.Data.DataRow? Row(string table, int id) =>
+            DatabaseHelper.GetTable($"SELECT * FROM {table} WHERE Id = @id", new SQLiteParameter("@id", id)).Rows.Cast<System.Data.DataRow>().SingleOrDefault();
+
+        private static bool Offered(Control form, int personelId) =>
+            TestDb.Descendants(form).OfType<ComboBox>().Any(c => c.Items.OfType<Personel>().Any(p => p.Id == personelId));
+
+        [Fact]
+        public void Personnel_are_added_updated_and_deleted_and_offered_at_once_while_active()
+        {
+            using var form = TestDb.NewForm();
+            Assert.Null(form.PersonelKaydet(new Personel { AdSoyad = "Zeynep Ak", Sicil = "123", Birim = "Operasyon", Telefon = "555", Notlar = "not" }));
+            Assert.Equal("Zeynep Ak", Row("Kullanicilar", 4)!["AdSoyad"]);
+            Assert.True(Offered(form, 4));
+
+            Assert.Null(form.PersonelKaydet(new Personel { Id = 4, AdSoyad = "Zeynep Kara", Sicil = "124", Aktif = false }));
+            Assert.Equal("Zeynep Kara", Row("Kullanicilar", 4)!["AdSoyad"]);
+            Assert.Equal("124", Row("Kullanicilar", 4)!["Sicil"]);
+            Assert.False(Offered(form, 4));
+
+            form.Sil("Kullanicilar", 4);
+            Assert.Null(Row("Kullanicilar", 4));
+        }
+
+        [Fact]
+        public void Duty_types_are_added_with_a_colour_updated_and_deleted()
+        {
+            using var form = TestDb.NewForm();
+            Assert.Null(form.GorevTuruKaydet(new GorevTuru { GorevAdi = "Santral", Aciklama = "Telefon", RenkKodu = "#12AB34" }));
+            Assert.Equal("#12AB34", Row("GorevTurleri", 5)!["RenkKodu"]);
+            Assert.Null(form.GorevTuruKaydet(new GorevTuru { Id = 5, GorevAdi = "Santral Nöbeti", RenkKodu = "#000000" }));
+            Assert.Equal("Santral Nöbeti", Row("GorevTurleri", 5)!["GorevAdi"]);
+            form.Sil("GorevTurleri", 5);
+            Assert.Null(Row("GorevTurleri", 5));
+        }
+
+        [Fact]
+        public void Empty_names_are_refused_and_nothing_is_stored()
+        {
+            using var form = TestDb.NewForm();
+            Assert.NotNull(form.PersonelKaydet(new Personel { AdSoyad = "  " }));
+            Assert.NotNull(form.GorevTuruKaydet(new GorevTuru { Id = 1, GorevAdi = "" }));
+            Assert.Equal(3, DatabaseHelper.GetTable("SELECT * FROM Kullanicilar").Rows.Count);
+            Assert.Equal("Gece Nöbeti", Row("GorevTurleri", 1)!["GorevAdi"]);
+        }
+
+        [Fact]
+        public void Leave_and_sick_report_block_their_days_only_until_deleted()
+        {
+            using var form = TestDb.NewForm();
+            var d = new DateTime(2026, 5, 4);
+            form.IzinKaydet(new Izin { KullaniciId = 1, BaslangicTarihi = d, BitisTarihi = d.AddDays(4), DonusTarihi = d.AddDays(7), IzinTuru = "Yıllık" });
+            form.RaporKaydet(new Rapor { KullaniciId = 2, Baslangic = d, Bitis = d.AddDays(1), Donus = d.AddDays(2), DoktorRaporuVarMi = true });
+
+            Assert.Equal("Personel bu tarihler arasında İZİNLİ.", GorevService.CheckConflict(1, d.AddDays(4), d.AddDays(4)));
+            Assert.Equal("Personel bu tarihler arasında RAPORLU.", GorevService.CheckConflict(2, d.AddDays(1), d.AddDays(1)));
+            Assert.Null(GorevService.CheckConflict(1, d.AddDays(5), d.AddDays(5)));
+            Assert.Null(GorevService.CheckConflict(2, d.AddDays(2), d.AddDays(2)));
+
+            form.Sil("Izinler", 1);
+            form.Sil("Raporlar", 1);
+            Assert.Null(GorevService.CheckConflict(1, d, d));
+            Assert.Null(GorevService.CheckConflict(2, d, d));
+        }
+    }
+}
