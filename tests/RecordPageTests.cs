@@ -56,23 +56,28 @@ namespace NobetTakipSistemi.Tests
             Assert.Equal("Gece Nöbeti", Row("GorevTurleri", 1)!["GorevAdi"]);
         }
 
+        private static readonly DateTime Gun = new DateTime(2026, 5, 4);
+
         [Fact]
-        public void Leave_and_sick_report_block_their_days_only_until_deleted()
+        public void A_recorded_leave_blocks_its_days_until_deleted()
         {
             using var form = TestDb.NewForm();
-            var d = new DateTime(2026, 5, 4);
-            form.IzinKaydet(new Izin { KullaniciId = 1, BaslangicTarihi = d, BitisTarihi = d.AddDays(4), DonusTarihi = d.AddDays(7), IzinTuru = "Yıllık" });
-            form.RaporKaydet(new Rapor { KullaniciId = 2, Baslangic = d, Bitis = d.AddDays(1), Donus = d.AddDays(2), DoktorRaporuVarMi = true });
-
-            Assert.Equal("Personel bu tarihler arasında İZİNLİ.", GorevService.CheckConflict(1, d.AddDays(4), d.AddDays(4)));
-            Assert.Equal("Personel bu tarihler arasında RAPORLU.", GorevService.CheckConflict(2, d.AddDays(1), d.AddDays(1)));
-            Assert.Null(GorevService.CheckConflict(1, d.AddDays(5), d.AddDays(5)));
-            Assert.Null(GorevService.CheckConflict(2, d.AddDays(2), d.AddDays(2)));
-
+            form.IzinKaydet(new Izin { KullaniciId = 1, BaslangicTarihi = Gun, BitisTarihi = Gun.AddDays(4), DonusTarihi = Gun.AddDays(7), IzinTuru = "Yıllık" });
+            Assert.Equal("Personel bu tarihler arasında İZİNLİ.", GorevService.CheckConflict(1, Gun.AddDays(4), Gun.AddDays(4)));
+            Assert.Null(GorevService.CheckConflict(1, Gun.AddDays(5), Gun.AddDays(5)));
             form.Sil("Izinler", 1);
+            Assert.Null(GorevService.CheckConflict(1, Gun, Gun));
+        }
+
+        [Fact]
+        public void A_recorded_sick_report_blocks_its_days_until_deleted()
+        {
+            using var form = TestDb.NewForm();
+            form.RaporKaydet(new Rapor { KullaniciId = 2, Baslangic = Gun, Bitis = Gun.AddDays(1), Donus = Gun.AddDays(2), DoktorRaporuVarMi = true });
+            Assert.Equal("Personel bu tarihler arasında RAPORLU.", GorevService.CheckConflict(2, Gun.AddDays(1), Gun.AddDays(1)));
+            Assert.Null(GorevService.CheckConflict(2, Gun.AddDays(2), Gun.AddDays(2)));
             form.Sil("Raporlar", 1);
-            Assert.Null(GorevService.CheckConflict(1, d, d));
-            Assert.Null(GorevService.CheckConflict(2, d, d));
+            Assert.Null(GorevService.CheckConflict(2, Gun, Gun));
         }
     }
 }

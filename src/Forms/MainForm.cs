@@ -26,7 +26,7 @@ namespace NobetTakipSistemi.Forms
         private DataGridView dgvPersonel = Grid(), dgvTur = Grid(), dgvGorev = Grid(), dgvIzin = Grid(), dgvRapor = Grid(), dgvIstatistik = Grid(), dgvDagilim = Grid();
         private TextBox txtAdSoyad = Box(), txtSicil = Box(), txtBirim = Box(), txtTelefon = Box(), txtNotlar = Box();
         private CheckBox chkAktif = new CheckBox { Text = "Aktif", Checked = true, AutoSize = true, Margin = new Padding(3, 25, 3, 3) };
-        private TextBox txtGorevAdi = Box(), txtTurAciklama = Box(), txtRenk = Box();
+        private TextBox txtGorevAdi = Box(), txtTurAciklama = Box(), txtRenk = new TextBox { Width = 100, ReadOnly = true };
 
         private ComboBox cmbPersonel = Combo(), cmbTur = Combo(), cmbVekil = Combo();
         private DateTimePicker dtpBaslangic = Date(), dtpBitis = Date();
@@ -230,6 +230,8 @@ namespace NobetTakipSistemi.Forms
             dgvRapor.DataSource = DatabaseHelper.GetTable(@"
             SELECT r.Id, k.AdSoyad as Personel, r.Baslangic, r.Bitis, r.Donus, r.DoktorRaporuVarMi
             FROM Raporlar r LEFT JOIN Kullanicilar k ON r.KullaniciId = k.Id ORDER BY r.Baslangic DESC");
+            // After a change no row stays chosen, so GÜNCELLE and SİL act only on a row the user clicks next.
+            foreach (var grid in new[] { dgvPersonel, dgvTur, dgvGorev, dgvIzin, dgvRapor }) grid.CurrentCell = null;
 
             var personel = DatabaseHelper.GetTable("SELECT Id, AdSoyad FROM Kullanicilar WHERE Aktif = 1 ORDER BY AdSoyad").Rows.Cast<DataRow>()
                 .Select(r => new Personel { Id = Convert.ToInt32(r["Id"]), AdSoyad = r["AdSoyad"].ToString()! }).ToList();
@@ -255,8 +257,8 @@ namespace NobetTakipSistemi.Forms
             DatabaseHelper.Execute(p.Id == 0
                 ? "INSERT INTO Kullanicilar (AdSoyad, Sicil, Birim, Telefon, Notlar, Aktif) VALUES (@ad, @sicil, @birim, @tel, @not, @aktif)"
                 : "UPDATE Kullanicilar SET AdSoyad = @ad, Sicil = @sicil, Birim = @birim, Telefon = @tel, Notlar = @not, Aktif = @aktif WHERE Id = @id",
-                new SQLiteParameter("@ad", p.AdSoyad.Trim()), new SQLiteParameter("@sicil", p.Sicil), new SQLiteParameter("@birim", p.Birim),
-                new SQLiteParameter("@tel", p.Telefon), new SQLiteParameter("@not", p.Notlar), new SQLiteParameter("@aktif", p.Aktif ? 1 : 0),
+                new SQLiteParameter("@ad", p.AdSoyad.Trim()), new SQLiteParameter("@sicil", Deger(p.Sicil)), new SQLiteParameter("@birim", Deger(p.Birim)),
+                new SQLiteParameter("@tel", Deger(p.Telefon)), new SQLiteParameter("@not", Deger(p.Notlar)), new SQLiteParameter("@aktif", p.Aktif ? 1 : 0),
                 new SQLiteParameter("@id", p.Id));
             ReloadAll();
             return null;
@@ -268,8 +270,8 @@ namespace NobetTakipSistemi.Forms
             DatabaseHelper.Execute(t.Id == 0
                 ? "INSERT INTO GorevTurleri (GorevAdi, Aciklama, RenkKodu) VALUES (@ad, @aciklama, @renk)"
                 : "UPDATE GorevTurleri SET GorevAdi = @ad, Aciklama = @aciklama, RenkKodu = @renk WHERE Id = @id",
-                new SQLiteParameter("@ad", t.GorevAdi.Trim()), new SQLiteParameter("@aciklama", t.Aciklama),
-                new SQLiteParameter("@renk", string.IsNullOrWhiteSpace(t.RenkKodu) ? null : t.RenkKodu), new SQLiteParameter("@id", t.Id));
+                new SQLiteParameter("@ad", t.GorevAdi.Trim()), new SQLiteParameter("@aciklama", Deger(t.Aciklama)),
+                new SQLiteParameter("@renk", Deger(t.RenkKodu)), new SQLiteParameter("@id", t.Id));
             ReloadAll();
             return null;
         }
@@ -279,7 +281,7 @@ namespace NobetTakipSistemi.Forms
             DatabaseHelper.Execute("INSERT INTO Izinler (KullaniciId, BaslangicTarihi, BitisTarihi, DonusTarihi, IzinTuru, Aciklama) VALUES (@k, @b, @bt, @d, @tur, @a)",
                 new SQLiteParameter("@k", i.KullaniciId), new SQLiteParameter("@b", i.BaslangicTarihi.ToString("yyyy-MM-dd")),
                 new SQLiteParameter("@bt", i.BitisTarihi.ToString("yyyy-MM-dd")), new SQLiteParameter("@d", i.DonusTarihi.ToString("yyyy-MM-dd")),
-                new SQLiteParameter("@tur", i.IzinTuru), new SQLiteParameter("@a", i.Aciklama));
+                new SQLiteParameter("@tur", i.IzinTuru), new SQLiteParameter("@a", Deger(i.Aciklama)));
             ReloadAll();
         }
 
@@ -374,6 +376,11 @@ namespace NobetTakipSistemi.Forms
             items.Clear();
             foreach (var v in values) items.Add(v);
         }
+
+        /// <summary>
+        /// A blank optional field is stored as NULL, as the sample rows have it, so the outputs show "-" for it.
+        /// </summary>
+        private static string? Deger(string? s) => string.IsNullOrWhiteSpace(s) ? null : s!.Trim();
 
         private static List<int> Secilenler(CheckedListBox clb) =>
             clb.CheckedItems.Cast<object>().Select(o => o is Personel p ? p.Id : ((GorevTuru)o).Id).ToList();
