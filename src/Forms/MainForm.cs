@@ -14,8 +14,8 @@ using NobetTakipSistemi.Services;
 namespace NobetTakipSistemi.Forms
 {
     /// <summary>
-    /// The main window: one page per job. Each button's work is in a public method that returns
-    /// the message to show (null when all went well); the click handlers alone show dialogs.
+    /// The main window: one page per job. Each button's work is in a public method; one that can
+    /// refuse returns the message to show (null when all went well). The click handlers alone show dialogs.
     /// </summary>
     public class MainForm : Form
     {
@@ -25,20 +25,20 @@ namespace NobetTakipSistemi.Forms
 
         private DataGridView dgvPersonel = Grid(), dgvTur = Grid(), dgvGorev = Grid(), dgvIzin = Grid(), dgvRapor = Grid(), dgvIstatistik = Grid(), dgvDagilim = Grid();
         private TextBox txtAdSoyad = Box(), txtSicil = Box(), txtBirim = Box(), txtTelefon = Box(), txtNotlar = Box();
-        private CheckBox chkAktif = new CheckBox { Text = "Aktif", Checked = true, AutoSize = true, Margin = new Padding(3, 25, 3, 3) };
+        private CheckBox chkAktif = Check("Aktif", true);
         private TextBox txtGorevAdi = Box(), txtTurAciklama = Box(), txtRenk = new TextBox { Width = 100, ReadOnly = true };
 
         private ComboBox cmbPersonel = Combo(), cmbTur = Combo(), cmbVekil = Combo();
         private DateTimePicker dtpBaslangic = Date(), dtpBitis = Date();
         private TextBox txtAciklama = Box();
-        private CheckBox chkResmiTatil = new CheckBox { Text = "Resmi Tatil", AutoSize = true, Margin = new Padding(3, 25, 3, 3) };
+        private CheckBox chkResmiTatil = Check("Resmi Tatil");
         private Label lblYogunluk = new Label { AutoSize = true, Margin = new Padding(3, 27, 3, 3), Font = new Font("Segoe UI", 10, FontStyle.Bold) };
 
         private ComboBox cmbIzinPersonel = Combo(), cmbIzinTuru = Combo(), cmbRaporPersonel = Combo();
         private DateTimePicker dtpIzinBaslangic = Date(), dtpIzinBitis = Date(), dtpIzinDonus = Date();
         private DateTimePicker dtpRaporBaslangic = Date(), dtpRaporBitis = Date(), dtpRaporDonus = Date();
         private TextBox txtIzinAciklama = Box();
-        private CheckBox chkDoktorRaporu = new CheckBox { Text = "Doktor Raporu Var", AutoSize = true, Margin = new Padding(3, 25, 3, 3) };
+        private CheckBox chkDoktorRaporu = Check("Doktor Raporu Var");
 
         private DateTimePicker dtpCiktiBaslangic = Date(), dtpCiktiBitis = Date(), dtpIstBaslangic = Date(), dtpIstBitis = Date();
         private CheckedListBox clbPersonel = new CheckedListBox { Width = 250, Height = 200, CheckOnClick = true };
@@ -370,6 +370,7 @@ namespace NobetTakipSistemi.Forms
         private static TextBox Box() => new TextBox { Width = 160 };
         private static ComboBox Combo() => new ComboBox { Width = 180, DropDownStyle = ComboBoxStyle.DropDownList };
         private static DateTimePicker Date() => new DateTimePicker { Width = 130, Format = DateTimePickerFormat.Short };
+        private static CheckBox Check(string text, bool isChecked = false) => new CheckBox { Text = text, Checked = isChecked, AutoSize = true, Margin = new Padding(3, 25, 3, 3) };
 
         private static void Fill(IList items, IEnumerable<object> values)
         {
