@@ -235,8 +235,8 @@ namespace NobetTakipSistemi.Forms
 
             var personel = DatabaseHelper.GetTable("SELECT Id, AdSoyad FROM Kullanicilar WHERE Aktif = 1 ORDER BY AdSoyad").Rows.Cast<DataRow>()
                 .Select(r => new Personel { Id = Convert.ToInt32(r["Id"]), AdSoyad = r["AdSoyad"].ToString()! }).ToList();
-            var turler = DatabaseHelper.GetTable("SELECT Id, GorevAdi, RenkKodu FROM GorevTurleri ORDER BY GorevAdi").Rows.Cast<DataRow>()
-                .Select(r => new GorevTuru { Id = Convert.ToInt32(r["Id"]), GorevAdi = r["GorevAdi"].ToString()!, RenkKodu = r["RenkKodu"].ToString() }).ToList();
+            var turler = DatabaseHelper.GetTable("SELECT Id, GorevAdi FROM GorevTurleri ORDER BY GorevAdi").Rows.Cast<DataRow>()
+                .Select(r => new GorevTuru { Id = Convert.ToInt32(r["Id"]), GorevAdi = r["GorevAdi"].ToString()! }).ToList();
             foreach (var cmb in new[] { cmbPersonel, cmbIzinPersonel, cmbRaporPersonel }) Fill(cmb.Items, personel);
             Fill(cmbVekil.Items, new object[] { "" }.Concat(personel));
             Fill(cmbTur.Items, turler);
