@@ -39,6 +39,10 @@ namespace NobetTakipSistemi.Tests
                 Assert.Equal(ColorTranslator.FromHtml("#FF0000"), ev.BackColor);
             }
             Assert.DoesNotContain(TestDb.Descendants(days[11]).OfType<Label>(), l => l.Text.StartsWith("Asıl:"));
+
+            // Moving to another month disposes the old day boxes.
+            calendar.LoadMonth(new DateTime(2026, 4, 1));
+            Assert.All(days, d => Assert.True(d.IsDisposed));
         }
 
         [Fact]

@@ -32,6 +32,12 @@ namespace NobetTakipSistemi.Tests
             gorev.YerineGorevlendirilenId = 2;
             Assert.Null(form.GorevAta(gorev));
             Assert.Equal(2, GorevService.GetGorevler().Single().YerineGorevlendirilenId);
+
+            // The proxy is busy that day; a person replaced on a duty is free.
+            Assert.Equal("Personel zaten başka bir görevde (Gece Nöbeti).",
+                form.GorevAta(new Gorev { KullaniciId = 2, GorevTuruId = 2, BaslangicTarihi = Gun.AddDays(2), BitisTarihi = Gun.AddDays(2) }));
+            Assert.Null(form.GorevAta(new Gorev { KullaniciId = 3, GorevTuruId = 2, BaslangicTarihi = Gun.AddDays(5), BitisTarihi = Gun.AddDays(5), YerineGorevlendirilenId = 2 }));
+            Assert.Null(form.GorevAta(new Gorev { KullaniciId = 3, GorevTuruId = 1, BaslangicTarihi = Gun.AddDays(5), BitisTarihi = Gun.AddDays(5) }));
         }
 
         [Fact]

@@ -104,7 +104,8 @@ namespace NobetTakipSistemi.Controls
         {
             currentMonth = month;
             lblMonthName.Text = month.ToString("MMMM yyyy").ToUpper();
-            daysPanelGrid.Controls.Clear();
+            // Disposing a day box removes it and releases its handles and its labels'.
+            while (daysPanelGrid.Controls.Count > 0) daysPanelGrid.Controls[0].Dispose();
 
             DateTime firstDayOfMonth = new DateTime(month.Year, month.Month, 1);
             // DayOfWeek counts Sunday as 0, so Sunday is moved to 7 and everything shifted down by

@@ -78,11 +78,11 @@ namespace NobetTakipSistemi.Services
             AND ((Baslangic <= '{e}' AND Bitis >= '{s}'))");
             if (raporDt.Rows.Count > 0) return "Personel bu tarihler arasında RAPORLU.";
 
-            // Check Existing Duties
+            // Check Existing Duties: the one who goes is the proxy where there is one, else the person
             var gorevDt = DatabaseHelper.GetTable($@"
             SELECT gt.GorevAdi FROM Gorevler g
             JOIN GorevTurleri gt ON g.GorevTuruId = gt.Id
-            WHERE g.KullaniciId = {personelId} 
+            WHERE COALESCE(g.YerineGorevlendirilenId, g.KullaniciId) = {personelId} 
             AND ((g.BaslangicTarihi <= '{e}' AND g.BitisTarihi >= '{s}'))");
             // Only the first conflicting duty's type name is reported even if several overlap.
             if (gorevDt.Rows.Count > 0) return $"Personel zaten başka bir görevde ({gorevDt.Rows[0]["GorevAdi"]}).";

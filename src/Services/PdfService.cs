@@ -15,7 +15,9 @@ namespace NobetTakipSistemi.Services
         public static void GenerateArzNotu(string outputPath, DateTime start, DateTime end, List<int> personelIds, List<int> gorevTuruIds)
         {
             Document doc = new Document(PageSize.A4);
-            PdfWriter.GetInstance(doc, new FileStream(outputPath, FileMode.Create));
+            // The stream is also released when an exception stops the document before Close.
+            using var stream = new FileStream(outputPath, FileMode.Create);
+            PdfWriter.GetInstance(doc, stream);
             doc.Open();
 
             // Fonts
