@@ -188,16 +188,16 @@ namespace NobetTakipSistemi.Controls
                 string personelSicil = !string.IsNullOrEmpty(item.Personel?.Sicil) ? $" ({item.Personel.Sicil})" : "";
                 string vekilSicil = (item.Vekil != null && !string.IsNullOrEmpty(item.Vekil.Sicil)) ? $" ({item.Vekil.Sicil})" : "";
                 
-                string giVecLabel = $"Asıl: {item.Personel?.AdSoyad ?? "Bilinmiyor"}{personelSicil}\n";
+                string eventText = $"Asıl: {item.Personel?.AdSoyad ?? "Bilinmiyor"}{personelSicil}\n";
                 if (item.Vekil != null)
                 {
-                    giVecLabel += $"Vekil: {item.Vekil.AdSoyad}{vekilSicil}\n";
+                    eventText += $"Vekil: {item.Vekil.AdSoyad}{vekilSicil}\n";
                 }
-                giVecLabel += $"Görev: {item.Tur?.GorevAdi ?? "Belirsiz"}";
+                eventText += $"Görev: {item.Tur?.GorevAdi ?? "Belirsiz"}";
 
                 Label lblEvent = new Label
                 {
-                    Text = giVecLabel,
+                    Text = eventText,
                     AutoSize = true, // Metin sığmazsa aşağı doğru uzasın, gizlenmesin
                     BackColor = ColorTranslator.FromHtml(item.Tur?.RenkKodu ?? "#3498db"),
                     ForeColor = Color.White,
