@@ -37,7 +37,7 @@ namespace NobetTakipSistemi.Helpers
                         string txt = btn.Text.ToUpper();
                         if (btn.BackColor == Color.LightCoral || txt.Contains("SİL") || txt.Contains("KALDIR")) 
                             backColor = DangerColor;
-                        else if (btn.BackColor == Color.LightGreen || btn.BackColor.ToArgb() == Color.FromArgb(39, 174, 96).ToArgb() || txt.Contains("EKLE") || txt.Contains("EXCEL") || txt.Contains("KAYDET") || txt.Contains("ONAY"))
+                        else if (btn.BackColor == Color.LightGreen || btn.BackColor.ToArgb() == SuccessColor.ToArgb() || txt.Contains("EKLE") || txt.Contains("EXCEL") || txt.Contains("KAYDET") || txt.Contains("ONAY"))
                             backColor = SuccessColor;
                         else if (txt.Contains("GÜNCELLE") || txt.Contains("YÜKLE") || txt.Contains("YEDEK"))
                             backColor = SecondaryColor;
