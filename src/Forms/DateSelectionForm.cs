@@ -28,14 +28,14 @@ namespace NobetTakipSistemi.Forms
             var pnl = new Panel() { Dock = DockStyle.Top, Height = 40, Padding = new Padding(10, 0, 10, 0) };
             pnl.Controls.Add(dtp);
 
-            var btn = new Button() { Text = "Onayla", Dock = DockStyle.Bottom, Height = 45, BackColor = Color.FromArgb(41, 128, 185), ForeColor = Color.White, Font = new Font("Segoe UI", 10, FontStyle.Bold) };
+            var btn = new Button() { Text = "Onayla", Dock = DockStyle.Bottom, Height = 45, BackColor = UIHelper.SecondaryColor, ForeColor = Color.White, Font = new Font("Segoe UI", 10, FontStyle.Bold) };
             btn.Click += (s, e) => { SelectedDate = dtp.Value; this.DialogResult = DialogResult.OK; this.Close(); };
 
             this.Controls.Add(pnl);
             this.Controls.Add(lbl);
             this.Controls.Add(btn);
 
-            NobetTakipSistemi.Helpers.UIHelper.ApplyModernStyles(this);
+            UIHelper.ApplyModernStyles(this);
         }
     }
 }
