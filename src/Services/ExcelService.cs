@@ -49,8 +49,7 @@ namespace NobetTakipSistemi.Services
 
             foreach (DataRow row in dt.Rows)
             {
-                int asilId = Convert.ToInt32(row["KullaniciId"]);
-                int? vekilId = row["YerineGorevlendirilenId"] != DBNull.Value ? Convert.ToInt32(row["YerineGorevlendirilenId"]) : (int?)null;
+                int? vekilId = row["YerineGorevlendirilenId"] != DBNull.Value ? Convert.ToInt32(row["YerineGorevlendirilenId"]) : null;
 
                 string status = "Asıl Gitti";
                 if (vekilId.HasValue && personnelIds.Contains(vekilId.Value)) status = "Vekaleten Gitti";
