@@ -23,8 +23,7 @@ namespace NobetTakipSistemi.Services
         public static double CalculateDensity(int personelId)
         {
             // Density for the last 30 days
-            var now = DateTime.Now;
-            var start = now.AddDays(-30);
+            var start = DateTime.Now.AddDays(-30);
             var dt = DatabaseHelper.GetTable($@"
             SELECT SUM(
                 (julianday(BitisTarihi) - julianday(BaslangicTarihi) + 1)
