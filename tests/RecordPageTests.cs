@@ -47,6 +47,17 @@ namespace NobetTakipSistemi.Tests
         }
 
         [Fact]
+        public void A_person_or_type_with_a_duty_is_not_deleted_and_the_form_says_why()
+        {
+            using var form = TestDb.NewForm();
+            GorevService.SaveGorev(new Gorev { KullaniciId = 1, GorevTuruId = 1, BaslangicTarihi = Gun, BitisTarihi = Gun });
+            Assert.NotNull(form.Sil("Kullanicilar", 1));
+            Assert.NotNull(form.Sil("GorevTurleri", 1));
+            Assert.NotNull(Row("Kullanicilar", 1));
+            Assert.NotNull(Row("GorevTurleri", 1));
+        }
+
+        [Fact]
         public void Empty_names_are_refused_and_nothing_is_stored()
         {
             using var form = TestDb.NewForm();

@@ -66,7 +66,7 @@ namespace NobetTakipSistemi.Forms
                 Field("Ad Soyad", txtAdSoyad), Field("Sicil", txtSicil), Field("Birim", txtBirim), Field("Telefon", txtTelefon), Field("Notlar", txtNotlar), chkAktif,
                 Btn("EKLE", (s, e) => Bildir(PersonelKaydet(PersonelAlanlari(0)))),
                 Btn("GÜNCELLE", (s, e) => { if (Secili(dgvPersonel, out int id)) Bildir(PersonelKaydet(PersonelAlanlari(id))); }),
-                Btn("SİL", (s, e) => { if (Secili(dgvPersonel, out int id)) Sil("Kullanicilar", id); }));
+                Btn("SİL", (s, e) => { if (Secili(dgvPersonel, out int id)) Bildir(Sil("Kullanicilar", id)); }));
             dgvPersonel.CellClick += (s, e) =>
             {
                 if (!(dgvPersonel.CurrentRow?.DataBoundItem is DataRowView r)) return;
@@ -87,7 +87,7 @@ namespace NobetTakipSistemi.Forms
                 }),
                 Btn("EKLE", (s, e) => Bildir(GorevTuruKaydet(GorevTuruAlanlari(0)))),
                 Btn("GÜNCELLE", (s, e) => { if (Secili(dgvTur, out int id)) Bildir(GorevTuruKaydet(GorevTuruAlanlari(id))); }),
-                Btn("SİL", (s, e) => { if (Secili(dgvTur, out int id)) Sil("GorevTurleri", id); }));
+                Btn("SİL", (s, e) => { if (Secili(dgvTur, out int id)) Bildir(Sil("GorevTurleri", id)); }));
             dgvTur.CellClick += (s, e) =>
             {
                 if (!(dgvTur.CurrentRow?.DataBoundItem is DataRowView r)) return;
@@ -116,7 +116,7 @@ namespace NobetTakipSistemi.Forms
                     }));
                 }),
                 lblYogunluk,
-                Btn("SİL", (s, e) => { if (Secili(dgvGorev, out int id)) Sil("Gorevler", id); }),
+                Btn("SİL", (s, e) => { if (Secili(dgvGorev, out int id)) Bildir(Sil("Gorevler", id)); }),
                 Btn("İZİN KULLANILDI", (s, e) =>
                 {
                     if (!Secili(dgvGorev, out int id)) return;
@@ -134,7 +134,7 @@ namespace NobetTakipSistemi.Forms
                     if (!(cmbIzinPersonel.SelectedItem is Personel p)) { Bildir("Personel seçiniz."); return; }
                     IzinKaydet(new Izin { KullaniciId = p.Id, BaslangicTarihi = dtpIzinBaslangic.Value, BitisTarihi = dtpIzinBitis.Value, DonusTarihi = dtpIzinDonus.Value, IzinTuru = cmbIzinTuru.Text, Aciklama = txtIzinAciklama.Text });
                 }),
-                Btn("SİL", (s, e) => { if (Secili(dgvIzin, out int id)) Sil("Izinler", id); }));
+                Btn("SİL", (s, e) => { if (Secili(dgvIzin, out int id)) Bildir(Sil("Izinler", id)); }));
 
             AddPage("Raporlar", dgvRapor,
                 Field("Personel", cmbRaporPersonel), Field("Başlangıç", dtpRaporBaslangic), Field("Bitiş", dtpRaporBitis), Field("Dönüş", dtpRaporDonus), chkDoktorRaporu,
@@ -143,7 +143,7 @@ namespace NobetTakipSistemi.Forms
                     if (!(cmbRaporPersonel.SelectedItem is Personel p)) { Bildir("Personel seçiniz."); return; }
                     RaporKaydet(new Rapor { KullaniciId = p.Id, Baslangic = dtpRaporBaslangic.Value, Bitis = dtpRaporBitis.Value, Donus = dtpRaporDonus.Value, DoktorRaporuVarMi = chkDoktorRaporu.Checked });
                 }),
-                Btn("SİL", (s, e) => { if (Secili(dgvRapor, out int id)) Sil("Raporlar", id); }));
+                Btn("SİL", (s, e) => { if (Secili(dgvRapor, out int id)) Bildir(Sil("Raporlar", id)); }));
 
             AddPage("Çıktılar", null,
                 Field("Başlangıç", dtpCiktiBaslangic), Field("Bitiş", dtpCiktiBitis), Field("Personel", clbPersonel), Field("Görev Türleri", clbTur),
@@ -316,10 +316,13 @@ namespace NobetTakipSistemi.Forms
         }
 
         /// <param name="tablo">One of the program's own table names, never user input.</param>
-        public void Sil(string tablo, int id)
+        /// <returns>The refusal when the schema's foreign keys still point at the row (a person or type with duties), else null.</returns>
+        public string? Sil(string tablo, int id)
         {
-            DatabaseHelper.Execute($"DELETE FROM {tablo} WHERE Id = @id", new SQLiteParameter("@id", id));
+            try { DatabaseHelper.Execute($"DELETE FROM {tablo} WHERE Id = @id", new SQLiteParameter("@id", id)); }
+            catch (SQLiteException ex) when (ex.ResultCode == SQLiteErrorCode.Constraint) { return "Bu kayda bağlı başka kayıtlar olduğu için silinemez."; }
             ReloadAll();
+            return null;
         }
 
         public void YedekYukle(string path)
