@@ -40,6 +40,13 @@ namespace NobetTakipSistemi.Tests
             }
             Assert.DoesNotContain(TestDb.Descendants(days[11]).OfType<Label>(), l => l.Text.StartsWith("Asıl:"));
 
+            // A type saved without a colour shows in the default blue, not white on white.
+            form.GorevTuruKaydet(new GorevTuru { GorevAdi = "Renksiz" });
+            GorevService.SaveGorev(new Gorev { KullaniciId = 3, GorevTuruId = 5, BaslangicTarihi = new DateTime(2026, 3, 20), BitisTarihi = new DateTime(2026, 3, 20) });
+            calendar.LoadMonth(new DateTime(2026, 3, 1));
+            days = TestDb.Descendants(calendar).OfType<DayBox>().ToList();
+            Assert.Equal(ColorTranslator.FromHtml("#3498db"), TestDb.Descendants(days[19]).OfType<Label>().Single(l => l.Text.StartsWith("Asıl:")).BackColor);
+
             // Moving to another month disposes the old day boxes.
             calendar.LoadMonth(new DateTime(2026, 4, 1));
             Assert.All(days, d => Assert.True(d.IsDisposed));

@@ -41,7 +41,7 @@ namespace NobetTakipSistemi.Services
                         Aciklama = row["Aciklama"]?.ToString(),
                         YerineGorevlendirilenId = row["YerineGorevlendirilenId"] == DBNull.Value ? null : Convert.ToInt32(row["YerineGorevlendirilenId"]),
                         Personel = new Personel { AdSoyad = row["PersonelAd"]?.ToString() ?? "Bilinmiyor", Sicil = row["PersonelSicil"]?.ToString() },
-                        Tur = new GorevTuru { GorevAdi = row["TurAd"]?.ToString() ?? "Bilinmiyor", RenkKodu = row["TurRenk"]?.ToString() ?? "#3498db" },
+                        Tur = new GorevTuru { GorevAdi = row["TurAd"]?.ToString() ?? "Bilinmiyor", RenkKodu = row["TurRenk"] as string ?? "#3498db" },
                         Vekil = row["VekilAd"] != DBNull.Value ? new Personel { AdSoyad = row["VekilAd"]?.ToString(), Sicil = row["VekilSicil"]?.ToString() } : null
                     };
                     list.Add(g);
